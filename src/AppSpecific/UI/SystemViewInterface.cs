@@ -1,0 +1,7 @@
+namespace MainApplication.AppSpecific.UI
+{
+    public interface SystemViewInterface
+    {
+        void systemViewIsClosing();
+    }
+}

@@ -1,0 +1,9 @@
+using MainApplication.AppSpecific;
+
+namespace MainApplication.WindowsCommon.App.Interfaces
+{
+    public interface MutuallyExclusivePickerInterface
+    {
+        void selectionChanged(int selectedIndex);
+    }
+}

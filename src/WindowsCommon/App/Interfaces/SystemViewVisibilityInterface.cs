@@ -1,0 +1,8 @@
+namespace MainApplication.WindowsCommon.App.Interfaces
+{
+    public interface SystemViewVisibilityInterface
+    {
+        void showSystemView();
+        void hideSystemView();
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+
+namespace MainApplication.WindowsCommon.Editor.SignalFlowItemEditor.ModelParamEditor.Interfaces
+{
+    public interface ModelParamEditorControlInterface
+    {
+        void setControlProperties();
+    }
+}

@@ -1,0 +1,7 @@
+namespace MainApplication.WindowsCommon.Editor.SignalFlowItemEditor.ModelParamEditor.Interfaces
+{
+    public interface ModelParamEditorInformerInterface
+    {
+        void modelParamEditorChildLayoutChanged();
+    }
+}
