@@ -1,5 +1,4 @@
 using MainApplication.WindowsCommon.App;
-using MainApplication.WindowsCommon.App.TMsys;
 using MainApplication.WindowsCommon.EngineInterface.DataModel.API_V3;
 using MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor;
 using MainApplication.WindowsCommon.Utilities;
@@ -193,7 +192,7 @@ namespace MainApplication.AppSpecific
 
         // param editor
 
-        public static (System.Windows.Controls.UserControl, KnobController) createKnobForAsset(string asset)
+        public static (System.Windows.Controls.UserControl knobView, KnobController knobController) createKnobForAsset(string asset)
         {
             if (isConnectedToTHRAcoustic() && asset != AppEngineConstants.assetAudioOutput)
             {
@@ -222,7 +221,7 @@ namespace MainApplication.AppSpecific
                 
         }
 
-        public static (float minRotDeg, float maxRotDeg, System.Collections.Generic.List<float> snapRotRotDeg, Tuple<float, float, float, float, System.Windows.Media.Color> arcDimensions) getKnobConfigurationData(string asset, string assetParam)
+        public static (float topValInRadians, float bottomValInRadians, System.Collections.Generic.List<float> bottomSemicircleValuesInRadians, Tuple<float, float, float, float, System.Windows.Media.Color> repLine1Line2Color) getKnobConfigurationData(string asset, string assetParam)
         {
             if (isConnectedToTHRAcoustic() && asset != AppEngineConstants.assetAudioOutput)
             {

@@ -172,7 +172,7 @@ namespace MainApplication.AppSpecific.UI
 
             knobController = knobView.knobControlManager;
             List<float> steps = new List<float>() { 0, 24, 50, 75, 102, 198, 225, 249 };
-            this.knobController.configure(0, 270, steps);
+            this.knobController.configure(0, 270, steps, null, null);
             this.knobController.indexInterface = this;
 
             PositionIndicatorButton indexButton0 = new PositionIndicatorButton(0, 0, 0, PositionIndicatorButton.PositionIndicatorLayoutType.noImage);

@@ -160,7 +160,7 @@ namespace MainApplication.AppSpecific.UI
 
             List<float> subRangesSteps = new List<float>(new float[] { 0.0f, 24.0f, 50.0f, 75.0f, 102.0f,
                  198.0f, 225.0f, 249.0f });
-            knobController.configure(0, 270, subRangesSteps);
+            knobController.configure(0, 270, subRangesSteps, null, null);
             knobController.indexInterface = this;
 
             // Switch & Indicator Buttons

@@ -15,12 +15,10 @@ using MainApplication.Properties;
 using MainApplication.WindowsCommon.App;
 using MainApplication.WindowsCommon.App.Interfaces;
 using MainApplication.WindowsCommon.Data;
-using MainApplication.WindowsCommon.General;
 using MainApplication.WindowsCommon.UI;
 using MainApplication.WindowsCommon.Utilities;
 using WindowsCommon.EngineInterface;
 using WindowsCommon.EngineInterface.Interfaces;
-using WindowsCommon.Utilities;
 
 namespace MainApplication.AppSpecific.UI
 {

@@ -1,4 +1,3 @@
-using MainApplication.AppSpecific.Container;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -16,7 +15,7 @@ namespace MainApplication.AppSpecific.UI
 
         public void systemViewIsClosing()
         {
-            MainAppContainer.sharedInstance.systemDialogClosing(this);
+            ((MainContainer)((MainWindow)Application.Current.MainWindow).getMainContainer()).systemViewIsClosing();
         }
     }
 }

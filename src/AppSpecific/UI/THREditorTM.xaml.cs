@@ -7,20 +7,16 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using MainApplication.WindowsCommon.EngineInterface.DataModel.API_V3;
 using MainApplication.WindowsCommon.GraphEditor.AssetCatalog;
-using MainApplication.WindowsCommon.GraphEditor.CommonUI;
 using MainApplication.WindowsCommon.GraphEditor.GraphSlot;
 using MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor;
 using MainApplication.WindowsCommon.EngineInterface.DataModel;
-using MainApplication.WindowsCommon.India;
 using MainApplication.WindowsCommon.Utilities;
 using WindowsCommon.EngineInterface;
 using WindowsCommon.EngineInterface.Interfaces;
 using MainApplication.WindowsCommon;
 using MainApplication.WindowsCommon.App.Interfaces;
-using MainApplication.WindowsCommon.Utilities.Interfaces;
 using System.Windows.Controls.Primitives;
 using System.Windows.Threading;
-using THR_Remote;
 
 namespace MainApplication.AppSpecific.UI
 {

@@ -12,7 +12,6 @@ using MainApplication.WindowsCommon.EngineInterface.DataModel.API_V3;
 using MainApplication.WindowsCommon.GraphEditor.AssetCatalog;
 using MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor;
 using MainApplication.WindowsCommon.Utilities;
-using MainApplication.WindowsCommon.ViewControllers.XmlUIConfigParsing;
 using WindowsCommon.EngineInterface;
 using WindowsCommon.EngineInterface.DataModel;
 using WindowsCommon.EngineInterface.Interfaces;

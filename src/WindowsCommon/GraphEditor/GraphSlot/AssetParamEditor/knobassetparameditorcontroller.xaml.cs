@@ -10,7 +10,6 @@ using MainApplication.AppSpecific;
 using MainApplication.WindowsCommon.EngineInterface.DataModel.API_V3;
 using MainApplication.WindowsCommon.GraphEditor.GraphSlot;
 using MainApplication.WindowsCommon.Utilities;
-using MainApplication.WindowsCommon.ViewControllers.XmlUIConfigParsing;
 using WindowsCommon.EngineInterface;
 using WindowsCommon.EngineInterface.DataModel;
 using WindowsCommon.EngineInterface.Interfaces;

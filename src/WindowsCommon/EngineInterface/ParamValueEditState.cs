@@ -1,0 +1,9 @@
+namespace WindowsCommon.EngineInterface
+{
+    public enum ParamValueEditState
+    {
+        underEngineControl,
+        underUIControl,
+        interactingWithDevice
+    }
+}
