@@ -31,6 +31,6 @@ namespace MainApplication.WindowsCommon.App
         public static string assetAcousticIconNameSuffix = "Acoustic";
         public static string assetForRetinaScreenSuffix = "@2x";
 
-        public static string assetAudioOutput = "masterVolumeControls";
+        public static string assetAudioOutput = "masterVolumeControlsTHR2";
     }
 }
