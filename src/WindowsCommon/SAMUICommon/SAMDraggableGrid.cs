@@ -84,7 +84,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 requestEditSelectionRange = selectionData.requestEditSelectionRange;
                 if (selectionData.clearEditSelectionData != null)
                 {
-                    if (selectionData.clearEditSelectionData.clearAction == ClearEditSelectionAction.clearNow)
+                    if (selectionData.clearEditSelectionData.clearAction == ClearEditSelectionAction.clearImmediately)
                     {
                         positionManagementInterface.clearEditSelections();
                         clearEditSelectionData = null;
@@ -114,7 +114,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
 
             EditStartRequestResult editStartRequestResult = positionManagementInterface.startEditingForChildWithPropertyDict(propertyDict, slotID);
 
-            bool updateSelectionState = editStartRequestResult == EditStartRequestResult.selectOnlyGranted || editStartRequestResult == EditStartRequestResult.selectAndEditStartGranted;
+            bool updateSelectionState = editStartRequestResult == EditStartRequestResult.selectGranted || editStartRequestResult == EditStartRequestResult.selectAndEditStartGranted;
             bool beginDragOperation = editStartRequestResult == EditStartRequestResult.editStartGranted || editStartRequestResult == EditStartRequestResult.selectAndEditStartGranted;
 
             if (updateSelectionState)

@@ -3989,7 +3989,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 return pageColCount;
             }
             
-            if (gridAutoSlotGapSizingType == GridAutoSlotGapSizingType.kernAndFit)
+            if (gridAutoSlotGapSizingType == GridAutoSlotGapSizingType.minimumGaps)
             {
                 spaceAfterMargins -= currentSlotWidth;
                 if (spaceAfterMargins < 0)
