@@ -1,0 +1,6 @@
+namespace MainApplication.AppSpecific.UI
+{
+    public interface WWDCOrderViewInterface
+    {
+    }
+}
