@@ -57,6 +57,7 @@ namespace THRRemote.Tests
 
             Assert.Equal(new List<string> { "deviceSyncStarted", "syncingDevicePresets", "deviceSyncCompleted", "engineInterfaceConnectedToDevice" }, mainWindow.paramIDsReceived());
             Assert.Equal(2359300, mainWindow.valuesOf("deviceSyncStarted")[0]);
+            Assert.True(mainWindow.connectedAtSyncCompleted); // MainContainer, built then, picks the editor of the connected model
             Assert.True(EngineInterfaceUtils.isConnectedToDevice());
             Assert.Equal(2359300, EngineInterfaceUtils.getConnectedDeviceID());
             Assert.Equal("THRTM_AmpREI7075K", engine.getStringParamValue("THRGroupAmp", "graphSlot_AssetEngineID"));

@@ -46,6 +46,7 @@ namespace THRRemote.Tests
         public List<(string paramID, object value, bool deviceTriggered)> received = new List<(string, object, bool)>();
         public List<string> calls = new List<string>();
         public bool answersActiveDeviceAvailable; // like MainWindow, but on the engine's thread
+        public bool connectedAtSyncCompleted; // what a view built on deviceSyncCompleted reads
         private string guid = Guid.NewGuid().ToString();
 
         public RecordingContainer(params (string groupID, string paramID)[] paramDefs)
@@ -84,6 +85,8 @@ namespace THRRemote.Tests
                 received.Add((paramID, value, deviceTriggered));
             }
 
+            if (paramID == "deviceSyncCompleted")
+                connectedAtSyncCompleted = ParamValueServer.Instance.getBoolParamValue("systemState", "engineInterfaceConnectedToDevice");
             if (answersActiveDeviceAvailable && paramID == "activeDeviceAvailable")
                 ParamValueServer.Instance.setStringParamValue("deviceCommand", "connectEngineInterfaceToActiveDevice", "");
             return EngineInterfaceError.success;

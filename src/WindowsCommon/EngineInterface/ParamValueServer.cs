@@ -29,6 +29,7 @@ namespace WindowsCommon.EngineInterface
         }
 
         private readonly object storeLock = new object();
+        private readonly object deviceCommandLock = new object(); // the amp runs one command at a time
         private Dictionary<(string, string), object> values = new Dictionary<(string, string), object>();
         private List<ParamValueContainerInterface> containers = new List<ParamValueContainerInterface>();
         private volatile THRAmpStandIn amp; // null: no amp attached
@@ -244,6 +245,8 @@ namespace WindowsCommon.EngineInterface
             post("systemState", "syncingDevicePresets", true, false);
             foreach (var (groupID, paramID, value) in device.readState())
                 deviceValueChanged(groupID, paramID, value);
+            // views built on deviceSyncCompleted read the connection state before they register for it
+            store("systemState", "engineInterfaceConnectedToDevice", true);
             post("systemState", "deviceSyncCompleted", true, false);
 
             Directory.CreateDirectory(Path.GetDirectoryName(deviceConnectionFilePath()));
@@ -263,23 +266,26 @@ namespace WindowsCommon.EngineInterface
 
         private EngineInterfaceError runDeviceCommand(string command, object value)
         {
-            switch (command)
+            lock (deviceCommandLock)
             {
-                case "connectEngineInterfaceToActiveDevice":
-                    return connect();
-                case "restartDeviceCommunication":
-                    disconnect();
-                    return connect();
-                case "backupDeviceToArchiveAtPath":
-                    return backupToArchive(value as string);
-                case "restoreDeviceWithArchiveFromPath":
-                    return restoreFromArchive(value as string);
-                case "storePreset":
-                    return storePreset(value as Dictionary<string, object>);
-                case "updateDeviceFirmware":
-                    return updateFirmware(value as string);
-                case "updateWirelessTransmitterFirmware":
-                    return updateTransmitterFirmware(value as string);
+                switch (command)
+                {
+                    case "connectEngineInterfaceToActiveDevice":
+                        return connect();
+                    case "restartDeviceCommunication":
+                        disconnect();
+                        return connect();
+                    case "backupDeviceToArchiveAtPath":
+                        return backupToArchive(value as string);
+                    case "restoreDeviceWithArchiveFromPath":
+                        return restoreFromArchive(value as string);
+                    case "storePreset":
+                        return storePreset(value as Dictionary<string, object>);
+                    case "updateDeviceFirmware":
+                        return updateFirmware(value as string);
+                    case "updateWirelessTransmitterFirmware":
+                        return updateTransmitterFirmware(value as string);
+                }
             }
 
             return EngineInterfaceError.unknownParamID;
