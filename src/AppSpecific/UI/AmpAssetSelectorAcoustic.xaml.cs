@@ -177,6 +177,7 @@ namespace MainApplication.AppSpecific.UI
             {
                 knobController.setStepIndex(indexOfIdentifier);
                 processPositionIndicatorButtonsWithIndex(indexOfIdentifier);
+                lastAsset = currentAsset = assetIdentifier;
             }
         }
 
