@@ -1409,7 +1409,8 @@ namespace MainApplication.AppSpecific.UI
                                 blastShield.setStandardMode();
                             }
 
-                            showBlastShield("Syncing to device...", false);
+                            blastShield.Visibility = Visibility.Visible;
+                            blastShieldConfigurationInterface.configureForInfiniteMode("Syncing to device...");
                         })
                     );
                 }
