@@ -5,7 +5,8 @@
 // Settings by environment variable, read when ParamValueServer.initialize() attaches the amp:
 //   THR_STANDIN_MODEL        2359298 THR (default), 2359299 THR Acoustic, 2359300 THR TM, none: no amp attached
 //   THR_STANDIN_FIRMWARE     flash firmware version (int); default the version bundled for the model
-//   THR_STANDIN_TRANSMITTER  <SELRIRIOModel id>:<firmware int>[:critical]; default no transmitter
+//   THR_STANDIN_TRANSMITTER  <SELRIRIOModel id>:<firmware int>[:critical|:unreadable]; default no transmitter;
+//                            unreadable: attached, but its data reads empty until updateTransmitter (the rescue update)
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +45,7 @@ namespace Stubs
         private int transmitterModel = -1; // SELRIRIOModel; -1: no transmitter
         private int transmitterFirmware;
         private bool transmitterNeedsCriticalUpdate;
+        private bool transmitterUnreadable;
         private Dictionary<string, object> preAndPostUpdateTransmitterData = new Dictionary<string, object>();
 
         private THRAmpStandIn(int modelID, int flashFirmwareVersion)
@@ -73,6 +75,7 @@ namespace Stubs
                 attached.transmitterModel = int.Parse(parts[0]);
                 attached.transmitterFirmware = int.Parse(parts[1]);
                 attached.transmitterNeedsCriticalUpdate = parts.Length > 2 && parts[2] == "critical";
+                attached.transmitterUnreadable = parts.Length > 2 && parts[2] == "unreadable";
             }
 
             return attached;
@@ -153,7 +156,7 @@ namespace Stubs
         private Dictionary<string, object> wirelessData()
         {
             var data = new Dictionary<string, object>();
-            if (transmitterModel < 0)
+            if (transmitterModel < 0 || transmitterUnreadable)
                 return data;
 
             data["wirelessTransmitterAndReceiverData_ReceiverUniqueID"] = "RX0001";
@@ -368,19 +371,21 @@ namespace Stubs
                 if (transmitterModel < 0 || !Enum.IsDefined(typeof(SELRIRIOModel), model))
                     return false;
 
-                var before = wirelessData();
+                var before = wirelessData(); // empty while the transmitter can't be read
                 transmitterModel = model;
                 transmitterFirmware = bundledTransmitterFirmwareVersion(model);
                 transmitterNeedsCriticalUpdate = false;
+                transmitterUnreadable = false;
+                var after = wirelessData();
 
                 preAndPostUpdateTransmitterData = new Dictionary<string, object>
                 {
-                    { "preAndPostUpdateWirelessTransmitterAndReceiverData_ReceiverUniqueID", before["wirelessTransmitterAndReceiverData_ReceiverUniqueID"] },
-                    { "preAndPostUpdateWirelessTransmitterAndReceiverData_TransmitterUniqueID", before["wirelessTransmitterAndReceiverData_TransmitterUniqueID"] },
+                    { "preAndPostUpdateWirelessTransmitterAndReceiverData_ReceiverUniqueID", after["wirelessTransmitterAndReceiverData_ReceiverUniqueID"] },
+                    { "preAndPostUpdateWirelessTransmitterAndReceiverData_TransmitterUniqueID", after["wirelessTransmitterAndReceiverData_TransmitterUniqueID"] },
                     { "preAndPostUpdateWirelessTransmitterAndReceiverData_TransmitterMidiID", model.ToString() },
                     { "preAndPostUpdateWirelessTransmitterAndReceiverData_ParentDeviceMidiID", modelID.ToString() },
-                    { "preAndPostUpdateWirelessTransmitterAndReceiverData_TransmitterPreUpdateVersion", before["wirelessTransmitterAndReceiverData_TransmitterVersion"] },
-                    { "preAndPostUpdateWirelessTransmitterAndReceiverData_TransmitterPostUpdateVersion", versionString(transmitterFirmware) }
+                    { "preAndPostUpdateWirelessTransmitterAndReceiverData_TransmitterPreUpdateVersion", before.GetValueOrDefault("wirelessTransmitterAndReceiverData_TransmitterVersion", "") },
+                    { "preAndPostUpdateWirelessTransmitterAndReceiverData_TransmitterPostUpdateVersion", after["wirelessTransmitterAndReceiverData_TransmitterVersion"] }
                 };
                 return true;
             }

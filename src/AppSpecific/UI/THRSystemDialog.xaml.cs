@@ -99,7 +99,6 @@ namespace MainApplication.AppSpecific.UI
             }
 
             updateFirmwareButton.IsEnabled = updateIsAvailable && !updateIsRunning;
-            updateTransmitterButton.IsEnabled = hasTransmitter && !updateIsRunning;
         }
 
         private void setUpdateRunning(bool running, string status)
@@ -140,16 +139,6 @@ namespace MainApplication.AppSpecific.UI
         private void onUpdateFirmwareButtonClick(object sender, RoutedEventArgs e)
         {
             triggerFirmwareUpdate();
-        }
-
-        private void onUpdateTransmitterButtonClick(object sender, RoutedEventArgs e)
-        {
-            int transmitterModelID;
-
-            if (Int32.TryParse(EngineInterfaceUtils.getWirelessAccessoryData().Item3, out transmitterModelID))
-            {
-                triggerG10TFirmwareUpdate(transmitterModelID, false);
-            }
         }
 
         // backs the presets up to the file MainContainer.promptForPresetRestoreIfNeeded offers to restore, then installs the bundled firmware
