@@ -1,7 +1,8 @@
 // Stand-in for the THR amp attached over USB (the real app reaches it through the maker's engine library).
 // A simulated amp: model, name, firmware versions, tuner state, the current settings of every group, five presets
 // and an optional wireless transmitter. ParamValueServer reads its state when it syncs and hands it what the views set;
-// the amp reports its own changes (the tuner) through ParamValueServer.deviceValueChanged.
+// the amp reports its own changes (the tuner, the echo's Time after a tap tempo) through ParamValueServer.deviceValueChanged.
+// A tapped tempo (systemState/tempo, ms) sets the echo's Time: Time's engine range 0..1 spans the tap's 0..1000 ms.
 // Settings by environment variable, read when ParamValueServer.initialize() attaches the amp:
 //   THR_STANDIN_MODEL        2359298 THR (default), 2359299 THR Acoustic, 2359300 THR TM, none: no amp attached
 //   THR_STANDIN_FIRMWARE     flash firmware version (int); default the version bundled for the model
@@ -237,6 +238,9 @@ namespace Stubs
         // returns true when this change made the current settings differ from the active preset
         public bool applySetting(string groupID, string paramID, object value)
         {
+            if (groupID == "systemState" && paramID == "tempo")
+                return applyTempo(Convert.ToSingle(value));
+
             lock (ampLock)
             {
                 if (groupID == "systemState")
@@ -256,6 +260,30 @@ namespace Stubs
                 presetIsEdited = true;
                 return becameEdited;
             }
+        }
+
+        // the echo slot's current asset takes the tempo as its Time, when it has one
+        private bool applyTempo(float tempoMSecs)
+        {
+            const string echoGroupID = "THRGroupFX3EffectEcho";
+            float time = tempoMSecs / 1000;
+            bool becameEdited;
+
+            lock (ampLock)
+            {
+                Dictionary<string, object> echo;
+                object echoAsset;
+                if (settings == null || !settings.TryGetValue(echoGroupID, out echo) || !echo.TryGetValue("graphSlot_AssetEngineID", out echoAsset) ||
+                    !(fromDataModel(dataModel => dataModel.assetParamsForAssetEngineID(echoAsset as string))?.Any(assetParam => assetParam.engineID == "Time") ?? false))
+                    return false;
+
+                echo["Time"] = time;
+                becameEdited = !presetIsEdited;
+                presetIsEdited = true;
+            }
+
+            ParamValueServer.Instance.deviceValueChanged(echoGroupID, "Time", time);
+            return becameEdited;
         }
 
         // the player presses the amp's tuner button
