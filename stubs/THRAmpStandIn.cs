@@ -262,26 +262,22 @@ namespace Stubs
             }
         }
 
-        // the echo slot's current asset takes the tempo as its Time, when it has one
+        // the echo slot's current asset takes the tempo as its Time, when it has one; stored and marked edited as any setting
         private bool applyTempo(float tempoMSecs)
         {
             const string echoGroupID = "THRGroupFX3EffectEcho";
-            float time = tempoMSecs / 1000;
-            bool becameEdited;
+            object echoAsset = null;
 
             lock (ampLock)
             {
-                Dictionary<string, object> echo;
-                object echoAsset;
-                if (settings == null || !settings.TryGetValue(echoGroupID, out echo) || !echo.TryGetValue("graphSlot_AssetEngineID", out echoAsset) ||
-                    !(fromDataModel(dataModel => dataModel.assetParamsForAssetEngineID(echoAsset as string))?.Any(assetParam => assetParam.engineID == "Time") ?? false))
-                    return false;
-
-                echo["Time"] = time;
-                becameEdited = !presetIsEdited;
-                presetIsEdited = true;
+                settings?.GetValueOrDefault(echoGroupID)?.TryGetValue("graphSlot_AssetEngineID", out echoAsset);
             }
 
+            if (!(fromDataModel(dataModel => dataModel.assetParamsForAssetEngineID(echoAsset as string))?.Any(assetParam => assetParam.engineID == "Time") ?? false))
+                return false;
+
+            float time = tempoMSecs / 1000;
+            bool becameEdited = applySetting(echoGroupID, "Time", time);
             ParamValueServer.Instance.deviceValueChanged(echoGroupID, "Time", time);
             return becameEdited;
         }
