@@ -26,6 +26,18 @@ namespace THRRemote.Tests
             Assert.Equal(2359300, properties.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID));
         }
 
+        // e.g. a save that was cut off
+        [Theory]
+        [InlineData("")]
+        [InlineData("null")]
+        public void startsFromTheDefaultsWhenTheFileHoldsNoDictionary(string fileText)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(AppProperties.getPropertiesFilePath()));
+            File.WriteAllText(AppProperties.getPropertiesFilePath(), fileText);
+
+            Assert.Equal(true, load().getAppProperty(AppProperties.appPropertyKeyOfferFirmwareUpdate));
+        }
+
         [Fact]
         public void keepsWhatWasSaved()
         {

@@ -67,11 +67,13 @@ namespace MainApplication.AppSpecific.UI
 
         private void onMouseUp(object sender, MouseButtonEventArgs e)
         {
-            if (imageContainerView.IsMouseCaptured)
-            {
-                controlInteractionInterface.mouseCaptureEndedOnControlWithID(childID);
-                imageContainerView.ReleaseMouseCapture();
-            }
+            imageContainerView.ReleaseMouseCapture();
+        }
+
+        // the drag ends when the capture goes: on mouse up, or when the window loses the mouse mid-drag
+        private void onLostMouseCapture(object sender, MouseEventArgs e)
+        {
+            controlInteractionInterface.mouseCaptureEndedOnControlWithID(childID);
         }
     }
 }

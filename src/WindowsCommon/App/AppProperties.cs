@@ -49,7 +49,7 @@ namespace MainApplication.WindowsCommon.App
 
             try
             {
-                var loadedProperties = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(filePath));
+                var loadedProperties = JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(filePath)) ?? new Dictionary<string, object>();
 
                 foreach (var property in loadedProperties)
                 {

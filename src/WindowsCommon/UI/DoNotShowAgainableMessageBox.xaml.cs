@@ -55,7 +55,8 @@ namespace MainApplication.WindowsCommon.UI
             if (propertyKey != "" && !Convert.ToBoolean(AppProperties.Instance.getAppProperty(propertyKey)))
             {
                 propertyKey = "";
-                DialogResult = false;
+                // a box with one button answers with that button
+                DialogResult = secondButton.Visibility == Visibility.Collapsed;
             }
         }
 

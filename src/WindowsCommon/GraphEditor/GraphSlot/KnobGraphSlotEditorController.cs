@@ -93,7 +93,9 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot
             {
                 tapTempoButton.Visibility = System.Windows.Visibility.Visible;
                 tapTempoButton.IsHitTestVisible = true;
+                tapTempoButton.PreviewMouseDown -= onTapTempoMouseDown;
                 tapTempoButton.PreviewMouseDown += onTapTempoMouseDown;
+                tapTempoButton.PreviewMouseUp -= onTapTempoMouseUp;
                 tapTempoButton.PreviewMouseUp += onTapTempoMouseUp;
             }
             else
@@ -120,6 +122,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot
             }
             if(assetCatalogHelperButton != null)
             {
+                assetCatalogHelperButton.Click -= assetButtonClicked;
                 assetCatalogHelperButton.Click += assetButtonClicked;
             }
 
@@ -162,11 +165,11 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot
             {
                 var newKnobAssetParamEditor = new KnobAssetParamEditorController();
                 newKnobAssetParamEditor.uIConfigurationData = (knobWidth, knobHeight);
-                newKnobAssetParamEditor.groupID = groupID;
 
                 knobAssetParamEditor = newKnobAssetParamEditor;
                 knobContainer.Children.Add(newKnobAssetParamEditor);
             }
+            knobAssetParamEditor.groupID = groupID;
 
             if (isRegistered)
             {

@@ -63,7 +63,7 @@ namespace MainApplication.WindowsCommon.EngineInterface.DataModel.API_V3
         
         public AssetCategory assetCategoryForAssetCategoryID (String categoryID)
         {
-            foreach (var assetCategory in theAppDataModel)
+            foreach (var assetCategory in theAppDataModel ?? new List<AssetCategory>())
             {
                 if (assetCategory.categoryID == categoryID)
                 {
@@ -84,7 +84,7 @@ namespace MainApplication.WindowsCommon.EngineInterface.DataModel.API_V3
 
         public AssetCategory assetCategoryForAssetEngineID (String engineID)
         {
-            foreach (var assetCategory in theAppDataModel)
+            foreach (var assetCategory in theAppDataModel ?? new List<AssetCategory>())
             {
                 var searchResult = searchAssetCategoryWithAssetEngineID (assetCategory, engineID);
                 

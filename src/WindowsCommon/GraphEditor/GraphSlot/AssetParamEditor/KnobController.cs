@@ -145,6 +145,10 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
             }
             else
             {
+                if (isRegistered)
+                {
+                    paramValueServer.unregisterContainer(paramDefs[0].Item1, paramDefs[0].Item2, guid);
+                }
                 interactsWithEngine = false;
                 isRegistered = false;
                 knobLabel.Text = "";
@@ -179,7 +183,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
             {
                 return; // make sure the control is active
             }
-            float mappedParameter = currentDegrees / maxKnobImageRotationDegrees;
+            float mappedParameter = (currentDegrees - minKnobImageRotationDegrees) / (maxKnobImageRotationDegrees - minKnobImageRotationDegrees);
             float RotationUpdateForIndicatorInRadians = (float)((double)currentDegrees * (Math.PI / 180.0));  // Convert from degrees to radians
             if (animated)
             {
@@ -265,7 +269,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
         {
             if (interactsWithEngine)
             {
-                setEditState(ParamValueEditState.underEngineControl);
+                setEditState(ParamValueEditState.interactingWithDevice);
             }
             currentDragIncrementCount = 0;
             currentDragDecrementCount = 0;
@@ -321,7 +325,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                 }
                 else
                 {
-                   newKnobValue = ((dragDelta.X * -1) + currentDegrees);
+                   newKnobValue = (dragDelta.X + currentDegrees);
                 }
                 if (newKnobValue > maxKnobImageRotationDegrees)
                 {
