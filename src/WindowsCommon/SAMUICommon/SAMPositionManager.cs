@@ -208,7 +208,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
         public List<int> editSelectedSlotIDs { get; private set; } = new List<int>();
 
         //Hooks to properties from the containing view controller
-        private ScrollViewer scrollViewAccessor { get { return scrollView; } set { scrollView = value; scrollView.SizeChanged += scrollViewSizeChanged; scrollViewLogicalWidth = scrollView.Width; } }
+        private ScrollViewer scrollViewAccessor { get { return scrollView; } set { if (scrollView != null) { scrollView.SizeChanged -= scrollViewSizeChanged; } scrollView = value; scrollView.SizeChanged += scrollViewSizeChanged; scrollViewLogicalWidth = scrollView.Width; } }
         public double topMarginMin { get; private set; }
         public double currentTopMarginAccessor { get { return currentTopMargin; }
             set
@@ -1051,10 +1051,10 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             contentCanvas.Children.Add(highlightGrouper);
 
             var groupTransform = new TranslateTransform();
-            groupTransform.X = slots[start].X + rightMargin;
+            groupTransform.X = slots[start].X + leftMargin;
             groupTransform.Y = slots[start].Y + topMargin;
             highlightGrouper.RenderTransform = groupTransform;
-            highlightGrouper.Width = slots[start].Width - rightMargin;
+            highlightGrouper.Width = slots[start].Width - leftMargin - rightMargin;
             highlightGrouper.Height = slots[end].Bottom - groupTransform.Y - bottomMargin;
 
             highlightGrouper.bringToFront();
@@ -1210,6 +1210,12 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             }
             else
             {
+                //only recalc slots if we are inserting, because we have Slots data for all others
+                if (SAMPositionManager.newSlotIndexIdentifier != insertSlotAtIndex)
+                {
+                    recalcSlots();
+                }
+
                 if (isAutoMutatingSubtype())
                 {
                     if (!isAutoMutatingSlots)
@@ -1542,8 +1548,8 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             //this will be the width of the first slot
             double width = slots[editSelectedSlotIDs[0]].Width;
 
-            //this is the bottom-most point
-            double height = slots[editSelectedSlotIDs[editSelectedSlotIDs.Count -1]].Top + slots[editSelectedSlotIDs[editSelectedSlotIDs.Count - 1]].Height - 10.0;  //we scoot it up so that the shift container has some space
+            //this is the distance from y down to the bottom-most point
+            double height = slots[editSelectedSlotIDs[editSelectedSlotIDs.Count -1]].Top + slots[editSelectedSlotIDs[editSelectedSlotIDs.Count - 1]].Height - y;
 
             Size size = new Size((float)width, (float)height);
             Point origin = new Point(x, y);
@@ -1886,7 +1892,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                     connectorViewTransform.X = slots[0].Left;
                     connectorViewTransform.Y = slots[0].Top - explicitHeight;
                     firstSlotLeadingDecorationView.RenderTransform = connectorViewTransform;
-                    firstSlotLeadingDecorationView.Width = explicitHeight;
+                    firstSlotLeadingDecorationView.Width = explicitWidth;
                     firstSlotLeadingDecorationView.Height = explicitHeight;
                 }
             }
@@ -1951,6 +1957,9 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 viewTransform.X = frame.X;
                 viewTransform.Y = frame.Y;
                 draggableGrid.RenderTransform = viewTransform;
+                //release any size animation still holding its end value, so the direct assignments below take effect
+                draggableGrid.BeginAnimation(Control.WidthProperty, null);
+                draggableGrid.BeginAnimation(Control.HeightProperty, null);
                 draggableGrid.Width = frame.Width;
                 draggableGrid.Height = frame.Height;
 
@@ -2039,7 +2048,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             }
             else
             {
-                connectorLinePathGeometry.Figures.RemoveAt(0);
+                connectorLinePathGeometry.Figures.Clear();
             }
             
             if (ConnectorLineType.connectThroughCenter == connectorLineType)
@@ -2276,7 +2285,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             SAMDraggableGrid editTargetedView;
             if (groupEditIsInProcess)
             {
-                editTargetedView = views[editSelectedSlotIDs.Count - 1];
+                editTargetedView = views[editSelectedSlotIDs[0]];
             }
             else
             {
@@ -2299,7 +2308,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             SAMDraggableGrid editTargetedView;
             if (groupEditIsInProcess)
             {
-                editTargetedView = views[editSelectedSlotIDs.Count - 1];
+                editTargetedView = views[editSelectedSlotIDs[editSelectedSlotIDs.Count - 1]];
             }
             else
             {
@@ -2676,6 +2685,8 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 }
                 editTargetedSlotID = SAMPositionManager.notWithinSlotIdentifier;
                 isInEditMode = false;
+                showCursor();
+                stopAutoScrollTimer();
                 return;
             }
 
@@ -2738,7 +2749,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             isInEditMode = false;
             showCursor();
             
-            if (!disableAutoScroll)
+            if (!disableAutoScroll || groupEditIsInProcess)
             {
                 stopAutoScrollTimer();
             }
@@ -4021,7 +4032,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 }
                 else if (slots.Count == 2)
                 {
-                    if (spaceAfterMargins - (2 * currentSlotWidth + minGapBetweenSlotsX) < 0)
+                    if (spaceAfterMargins - (2 * currentSlotWidth + minGapBetweenSlotsX) >= 0)
                     {
                         pageColCount = 2;
                     }
@@ -5202,20 +5213,25 @@ namespace MainApplication.WindowsCommon.SAMUICommon
 
             if (childLayoutDimensionChanged())
             {
+                foreach (SAMDropLocationGrid dropLocationView in dropLocationViews)
+                {
+                    contentCanvas.Children.Remove(dropLocationView);
+                }
                 dropLocationViews.RemoveAll(removeAllDropLocationViewsPredicateMethod);
 
+                //first outer, then each inner one after its prior slot (as manageChild makes them), then last outer, so the indexes match those below
                 for (int i = 0; i < slots.Count; i++)
                 {
                     if (i == 0)
                     {
                         createOuterDropLocationGrid(i, true);
-                        createOuterDropLocationGrid(i, false);
                     }
                     else
                     {
-                        createInnerDropLocationGrid(i);
+                        createInnerDropLocationGrid(i - 1);
                     }
                 }
+                createOuterDropLocationGrid(slots.Count - 1, false);
                 return;
             }
 
