@@ -759,6 +759,7 @@ namespace MainApplication.AppSpecific.UI
                     }
 
                     postDeviceConnectionProcessingCompleted = false;
+                    return true;
                 }
             }
 
@@ -847,10 +848,12 @@ namespace MainApplication.AppSpecific.UI
             var NotificationEnablingTimer = new System.Timers.Timer(1000.0);
             NotificationEnablingTimer.AutoReset = true;
             NotificationEnablingTimer.Elapsed += enableG10UpdateNotifications;
+            NotificationEnablingTimer.Start();
         }
 
         private void enableG10UpdateNotifications(Object source, ElapsedEventArgs e)
         {
+            ((System.Timers.Timer)source).Dispose();
             canShowG10TUpdateNotification = true;
         }
 
@@ -1511,6 +1514,8 @@ namespace MainApplication.AppSpecific.UI
                             hideBlastShield();
                         }));
                 }
+
+                return EngineInterfaceError.success;
             }
 
             return EngineInterfaceError.unknownParamID;
