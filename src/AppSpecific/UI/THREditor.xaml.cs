@@ -142,6 +142,7 @@ namespace MainApplication.AppSpecific.UI
 		{
 			ParamValueServer.Instance.unregisterContainer(this);
 			if (knobAssetParamEditorController != null) { knobAssetParamEditorController.unregisterAllControls(); }
+			if (volumeAssetParamEditorController != null) { volumeAssetParamEditorController.unregisterAllControls(); }
 			if (compressorEditor != null) { compressorEditor.prepareForDestruction(); }
 			if (gateEditor != null) { gateEditor.prepareForDestruction(); }
 			if (dynamicEffectEditor != null) { dynamicEffectEditor.prepareForDestruction(); }
@@ -260,6 +261,7 @@ namespace MainApplication.AppSpecific.UI
 				Application.Current.Dispatcher.BeginInvoke((Action) delegate
 				{
 					waitingForDeviceLabel.Visibility = Visibility.Hidden;
+					firmwareUpdateWasStarted = true;
 
 					blastShieldInterface.showBlastShield("Updating firmware", true);
 				});
@@ -315,7 +317,7 @@ namespace MainApplication.AppSpecific.UI
 							volumeAssetParamEditorContainer.Opacity = 0.4;
 							if (!firmwareUpdateWasStarted)
 							{
-								waitingForDeviceLabel.Visibility = Visibility.Hidden;
+								waitingForDeviceLabel.Visibility = Visibility.Visible;
 							}
 						});
 					}

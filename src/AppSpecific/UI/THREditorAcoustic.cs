@@ -162,6 +162,7 @@ namespace MainApplication.AppSpecific.UI
             micAssetParamEditorController?.unregisterAllControls();
             volumeAssetParamEditorController?.unregisterAllControls();
             compressorEditor?.prepareForDestruction();
+            modulationEffectEditor?.prepareForDestruction();
             echoEditor?.prepareForDestruction();
             reverbEditor?.prepareForDestruction();
         }
@@ -263,6 +264,7 @@ namespace MainApplication.AppSpecific.UI
                 Application.Current.Dispatcher.BeginInvoke((Action)(() =>
                 {
                     waitingForDeviceLabel.Visibility = Visibility.Hidden;
+                    firmwareUpdateWasStarted = true;
                     blastShieldInterface.showBlastShield("Updating firmware", true);
                 }));
             }
@@ -321,10 +323,10 @@ namespace MainApplication.AppSpecific.UI
                             volumeAssetParamEditorContainer.Opacity = 0.4;
 
                             // if we just disconnected and we don't have the "disconnecting due to firmware update"
-                            // UI up, hide the waiting label and disable the volume control.
+                            // UI up, show the waiting label and disable the volume control.
                             if (!firmwareUpdateWasStarted)
                             {
-                                waitingForDeviceLabel.Visibility = Visibility.Hidden;
+                                waitingForDeviceLabel.Visibility = Visibility.Visible;
                                 volumeAssetParamEditorController.disable();
                             }
                         }));

@@ -201,6 +201,10 @@ namespace MainApplication.AppSpecific.UI
                 this.knobAssetParamEditorController.unregisterAllControls();
             }
 
+            if (this.volumeAssetParamEditorController != null) {
+                this.volumeAssetParamEditorController.unregisterAllControls();
+            }
+
             if (this.compressorEditor != null) {
                 compressorEditor.prepareForDestruction();
             }
@@ -342,6 +346,7 @@ namespace MainApplication.AppSpecific.UI
                 //open blast shield indicating firmware update in progress
                 Application.Current.Dispatcher.BeginInvoke(new Action(() => {
                     this.waitingForDeviceLabel.Visibility = Visibility.Hidden;
+                    firmwareUpdateWasStarted = true;
                     blastShieldInterface.showBlastShield("Updating firmware", true);
                 }));
 
@@ -393,7 +398,7 @@ namespace MainApplication.AppSpecific.UI
                             this.volumeAssetParamEditorContainer.Opacity = 0.4f;
 
                             if (!firmwareUpdateWasStarted) {
-                                this.waitingForDeviceLabel.Visibility = Visibility.Hidden;
+                                this.waitingForDeviceLabel.Visibility = Visibility.Visible;
                             }
                         }));
                     }
