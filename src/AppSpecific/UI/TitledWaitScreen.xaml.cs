@@ -70,7 +70,7 @@ namespace MainApplication.AppSpecific.UI
                             }
                             else
                             {
-                                timeRemainingStr = timeElapsed.Milliseconds.ToString();
+                                timeRemainingStr = ((int)(timeRemainingSeconds * 1000)).ToString() + " Milliseconds Remaining...";
                             }
                         }
 
