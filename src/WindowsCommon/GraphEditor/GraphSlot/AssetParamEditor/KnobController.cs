@@ -123,6 +123,11 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                 drawsValueIndicator = false;
             }
 
+            if (isRegistered)
+            {
+                paramValueServer.unregisterContainer(paramDefs[0].Item1, paramDefs[0].Item2, guid);
+            }
+
             if (engineData != null)
             {
                 minimumEngineValue = engineData.Item2.minEngineValue;
@@ -132,11 +137,6 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                 knobLabel.Text = engineData.Item2.displayName.ToUpper();
                 interactsWithEngine = true;
 
-                if (isRegistered)
-                {
-                    paramValueServer.unregisterContainer(paramDefs[0].Item1, paramDefs[0].Item2, guid);
-                }
-
                 paramDefs.Clear();
                 paramDefs.Add((engineData.Item1, engineData.Item2.engineID));
                 paramValueServer.register(this);
@@ -145,10 +145,6 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
             }
             else
             {
-                if (isRegistered)
-                {
-                    paramValueServer.unregisterContainer(paramDefs[0].Item1, paramDefs[0].Item2, guid);
-                }
                 interactsWithEngine = false;
                 isRegistered = false;
                 knobLabel.Text = "";
