@@ -2,6 +2,7 @@ using MainApplication.AppSpecific;
 using MainApplication.AppSpecific.UI;
 using MainApplication.WindowsCommon;
 using MainApplication.WindowsCommon.App;
+using MainApplication.WindowsCommon.Data;
 using MainApplication.WindowsCommon.App.Interfaces;
 using MainApplication.WindowsCommon.Utilities;
 using System;
@@ -85,7 +86,7 @@ namespace MainApplication
                 AppProperties.Instance.setAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID, specsDocument.lastDeviceID);
             }
 
-            if((bool)AppProperties.Instance.getAppProperty("appPropertyKeyAcceptedEULAAgreement2024"))
+            if((bool)AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyAcceptedEULAAgreement2024))
             {
                 proceedWithSetup();
             }
@@ -110,7 +111,7 @@ namespace MainApplication
                 deviceIDToCheck = Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID));
             }
 
-            if (deviceIDToCheck == 2359300)
+            if (deviceIDToCheck == (int)Model.THRTM)
             {
                 this.Style = (Style)Application.Current.Resources["CustomWindowStyleTM"];
             }
@@ -138,7 +139,7 @@ namespace MainApplication
 
         private void acceptButtonPressed(object? sender, MouseButtonEventArgs mouseEventArgs)
         {
-            AppProperties.Instance.setAppProperty("appPropertyKeyAcceptedEULAAgreement2024", true);
+            AppProperties.Instance.setAppProperty(AppProperties.appPropertyKeyAcceptedEULAAgreement2024, true);
 
             proceedWithSetup();
         }
@@ -152,11 +153,11 @@ namespace MainApplication
         { 
             var converter = new System.Windows.Media.BrushConverter();
 
-            if (Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID)) == 2359299)
+            if (Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID)) == (int)Model.THRA)
             {
                 theShield.setAcousticMode();
             }
-            else if (Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID)) == 2359300)
+            else if (Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID)) == (int)Model.THRTM)
             {
                 theShield.setTMMode();
             }
@@ -286,11 +287,11 @@ namespace MainApplication
                     Application.Current.Dispatcher.BeginInvoke(new Action(() => {
                         var converter = new System.Windows.Media.BrushConverter();
 
-                        if (Convert.ToInt32(value) == 2359299)
+                        if (Convert.ToInt32(value) == (int)Model.THRA)
                         {
                             theShield.setAcousticMode();
                         }
-                        else if (Convert.ToInt32(value) == 2359300)
+                        else if (Convert.ToInt32(value) == (int)Model.THRTM)
                         {
                             theShield.setTMMode();
                         }

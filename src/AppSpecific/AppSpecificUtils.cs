@@ -1,4 +1,5 @@
 using MainApplication.WindowsCommon.App;
+using MainApplication.WindowsCommon.Data;
 using MainApplication.WindowsCommon.EngineInterface.DataModel.API_V3;
 using MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor;
 using MainApplication.WindowsCommon.Utilities;
@@ -255,17 +256,17 @@ namespace MainApplication.AppSpecific
         public static bool isConnectedToTHRAcoustic()
         {
             if (EngineInterfaceUtils.isConnectedToDevice())
-                return 0x240003 == EngineInterfaceUtils.getConnectedDeviceID();
+                return (int)Model.THRA == EngineInterfaceUtils.getConnectedDeviceID();
             else 
-                return 0x240003 == Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID));
+                return (int)Model.THRA == Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID));
         }
 
         public static bool isConnectedToTHRTM()
         {
             if (EngineInterfaceUtils.isConnectedToDevice())
-                return 0x240004 == EngineInterfaceUtils.getConnectedDeviceID();
+                return (int)Model.THRTM == EngineInterfaceUtils.getConnectedDeviceID();
             else
-                return 0x240004 == Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID));
+                return (int)Model.THRTM == Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID));
         }
 
         public static Dictionary<string, object> getDefaultAppPropertiesDictionary()
@@ -289,7 +290,7 @@ namespace MainApplication.AppSpecific
             defaultDictionary[AppProperties.appPropertyKeyLastWindowSizeY] = appWindowDefaultProps;
 
             defaultDictionary[AppProperties.appPropertyKeyDatabaseVersion] = -1;
-            defaultDictionary[AppProperties.appPropertyKeyLastConnectedDeviceID] = 0x240002;
+            defaultDictionary[AppProperties.appPropertyKeyLastConnectedDeviceID] = (int)Model.THR;
 
             return defaultDictionary;
         }
@@ -336,7 +337,7 @@ namespace MainApplication.AppSpecific
             else if (AppProperties.appPropertyWirelessTransmitterFirmwareInstallDate == propertyKey)
                 return "";
             else if (AppProperties.appPropertyKeyLastConnectedDeviceID == propertyKey)
-                return 0x240002;
+                return (int)Model.THR;
 
             Console.WriteLine("AppSpecificUtils.defaultValueForAppPropertyKey: default value requested for unknown key " + propertyKey);
             return true;

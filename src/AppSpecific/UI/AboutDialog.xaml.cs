@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using MainApplication.WindowsCommon.App;
+using MainApplication.WindowsCommon.Data;
 
 namespace MainApplication.AppSpecific.UI
 {
@@ -21,14 +22,14 @@ namespace MainApplication.AppSpecific.UI
             if (WindowsCommon.Utilities.EngineInterfaceUtils.isConnectedToDevice())
             {
                 connectedModel = WindowsCommon.Utilities.EngineInterfaceUtils.getConnectedDeviceID();
-                isConnectedToTHRAcoustic = (0x240003 == WindowsCommon.Utilities.EngineInterfaceUtils.getConnectedDeviceID());
-                isConnectedToTHRTM = (0x240004 == WindowsCommon.Utilities.EngineInterfaceUtils.getConnectedDeviceID());
+                isConnectedToTHRAcoustic = ((int)Model.THRA == WindowsCommon.Utilities.EngineInterfaceUtils.getConnectedDeviceID());
+                isConnectedToTHRTM = ((int)Model.THRTM == WindowsCommon.Utilities.EngineInterfaceUtils.getConnectedDeviceID());
             }
             else
             {
                 connectedModel = Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID));
-                isConnectedToTHRAcoustic = (0x240003 == connectedModel);
-                isConnectedToTHRTM = (0x240004 == connectedModel);
+                isConnectedToTHRAcoustic = ((int)Model.THRA == connectedModel);
+                isConnectedToTHRTM = ((int)Model.THRTM == connectedModel);
             }
 
             if (isConnectedToTHRAcoustic)

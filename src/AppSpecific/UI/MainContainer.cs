@@ -536,10 +536,10 @@ namespace MainApplication.AppSpecific.UI
 
         public void restoreAutoPowerOffSettingAfterUpdate()
         {
-            if ((bool)AppProperties.Instance.getAppProperty("appPropertyKeyUpdateFromNoPowerOffVersion"))
+            if ((bool)AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyUpdateFromNoPowerOffVersion))
             {
                 ParamValueServer.Instance.setBoolParamValue("systemState", "autoPowerOff", false);
-                AppProperties.Instance.setAppProperty("appPropertyKeyUpdateFromNoPowerOffVersion", false);
+                AppProperties.Instance.setAppProperty(AppProperties.appPropertyKeyUpdateFromNoPowerOffVersion, false);
             }
         }
 
@@ -1180,7 +1180,7 @@ namespace MainApplication.AppSpecific.UI
             }
             else
             {
-                Console.WriteLine("MainContainer.updateValuesFromEngine: wrong value type returned by engine for parameter " + paramDefs[0].Item1 + " and groupID " + paramDefs[0].Item2);
+                Console.WriteLine("MainContainer.updateValuesFromEngine: wrong value type returned by engine for parameter " + paramDefs[deviceStateParamIndex].Item1 + " and groupID " + paramDefs[deviceStateParamIndex].Item2);
             }
 
             if (EngineInterfaceUtils.isConnectedToDevice())

@@ -165,7 +165,7 @@ namespace MainApplication.AppSpecific.UI
                 // the update turns auto power off on; MainContainer turns it off again after an update from a version without it
                 if (EngineInterfaceUtils.getConnectedDeviceFlashFirmwareVersion() < versions.minVersionSupportingAutoPowerOff)
                 {
-                    AppProperties.Instance.setAppProperty("appPropertyKeyUpdateFromNoPowerOffVersion", true);
+                    AppProperties.Instance.setAppProperty(AppProperties.appPropertyKeyUpdateFromNoPowerOffVersion, true);
                 }
 
                 Application.Current.Dispatcher.BeginInvoke((Action)(() => { statusText.Text = "Updating the firmware of your THR amp. Do not disconnect or turn off your THR amp."; }));

@@ -16,7 +16,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.AssetCatalog
 
         public void configureForSlotSelectionState(SelectionState selectionState)
         {
-            if (selectionState != default(SelectionState))
+            if (selectionState != SelectionState.unSelected)
             {
                 ItemSelectedBackground.Visibility = Visibility.Visible;
             }

@@ -10,6 +10,7 @@ using MainApplication.AppSpecific;
 using MainApplication.WindowsCommon.EngineInterface.DataModel.API_V3;
 using MainApplication.WindowsCommon.GraphEditor.GraphSlot;
 using MainApplication.WindowsCommon.Utilities;
+using WindowsCommon.Editor.SignalFlowItemEditor.ModelParamEditor;
 using WindowsCommon.EngineInterface;
 using WindowsCommon.EngineInterface.DataModel;
 using WindowsCommon.EngineInterface.Interfaces;
@@ -53,8 +54,8 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
 
                 foreach (var assetParam in assetParams)
                 {
-                    if((assetParam.controlTypeIdentifier == 3) ||
-                        (assetParam.controlTypeIdentifier == 2))
+                    if((assetParam.controlTypeIdentifier == (int)ParamControlUtils.ControlTypeIdentifier.continuousKnobOrSliderWithSwitch) ||
+                        (assetParam.controlTypeIdentifier == (int)ParamControlUtils.ControlTypeIdentifier.continuousKnobOrSlider))
                     {
                         numberOfSupportedParamsForAsset++;
                     }
@@ -88,8 +89,8 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                 var assetsIndex = 0;
                 for(var knobIndex = 0; knobIndex < assetParams.Count; knobIndex++)
                 {
-                    if((assetParams[knobIndex].controlTypeIdentifier == 3) ||
-                        (assetParams[knobIndex].controlTypeIdentifier == 2))
+                    if((assetParams[knobIndex].controlTypeIdentifier == (int)ParamControlUtils.ControlTypeIdentifier.continuousKnobOrSliderWithSwitch) ||
+                        (assetParams[knobIndex].controlTypeIdentifier == (int)ParamControlUtils.ControlTypeIdentifier.continuousKnobOrSlider))
                     {
                         var knobConfigurationData = AppSpecificUtils.getKnobConfigurationData(asset, assetParams[knobIndex].engineID);
 
