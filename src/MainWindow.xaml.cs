@@ -151,8 +151,6 @@ namespace MainApplication
 
         private void proceedWithSetup()
         { 
-            var converter = new System.Windows.Media.BrushConverter();
-
             if (Convert.ToInt32(AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID)) == (int)Model.THRA)
             {
                 theShield.setAcousticMode();
@@ -172,8 +170,6 @@ namespace MainApplication
             Thread theEngineInterfaceThread = new Thread(() =>
             {
                 Thread.CurrentThread.IsBackground = true;
-
-                AppProperties appProperties = AppProperties.Instance;
 
                 ParamValueServer? engineInterface = ParamValueServer.Instance;
                 if (engineInterface != null)
@@ -285,8 +281,6 @@ namespace MainApplication
                 else if (paramID == paramDefs[activeDeviceAvailable].Item2)
                 {
                     Application.Current.Dispatcher.BeginInvoke(new Action(() => {
-                        var converter = new System.Windows.Media.BrushConverter();
-
                         if (Convert.ToInt32(value) == (int)Model.THRA)
                         {
                             theShield.setAcousticMode();

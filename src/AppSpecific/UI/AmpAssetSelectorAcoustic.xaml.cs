@@ -292,8 +292,8 @@ namespace MainApplication.AppSpecific.UI
 
         public void updateValuesFromEngine()
         {
-            string theAsset = (string)ParamValueServer.Instance.getStringParamValue(paramDefs[ampAssetParamIndex].Item1, paramDefs[ampAssetParamIndex].Item2);
-            int theImagerIndex = (int)ParamValueServer.Instance.getIntParamValue(paramDefs[stereoImagerTypeAssetParamIndex].Item1, paramDefs[stereoImagerTypeAssetParamIndex].Item2);
+            string theAsset = ParamValueServer.Instance.getStringParamValue(paramDefs[ampAssetParamIndex].Item1, paramDefs[ampAssetParamIndex].Item2);
+            int theImagerIndex = ParamValueServer.Instance.getIntParamValue(paramDefs[stereoImagerTypeAssetParamIndex].Item1, paramDefs[stereoImagerTypeAssetParamIndex].Item2);
 
             Application.Current.Dispatcher.BeginInvoke(
             new Action(() => {

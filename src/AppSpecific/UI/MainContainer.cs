@@ -78,8 +78,7 @@ namespace MainApplication.AppSpecific.UI
             g10TManualVersionCheckLock = new object();
             cachedWirelessAccessoryData = ("", "", "", "", "");
             paramDefs = new List<(string, string)>();
-            Guid newGuid = Guid.NewGuid();
-            guid = newGuid.ToString();
+            guid = Guid.NewGuid().ToString();
             engineProgressParamIndex = 1;
             tunerModeActiveStateParamIndex = 2;
             deviceSyncStartedParamIndex = 3;
@@ -1397,8 +1396,6 @@ namespace MainApplication.AppSpecific.UI
                     Application.Current.Dispatcher.BeginInvoke(
                         (Action)(() =>
                         {
-                            BrushConverter converter = new BrushConverter();
-
                             if (System.Convert.ToInt32(value) == (int)Model.THRA)
                             {
                                 blastShield.setAcousticMode();

@@ -1554,9 +1554,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             Size size = new Size((float)width, (float)height);
             Point origin = new Point(x, y);
 
-            var rect = new Rect(origin, size);
-            
-            scrollContentViewIfChildViewObscured(rect);
+            scrollContentViewIfChildViewObscured(new Rect(origin, size));
         }
 
         public bool restorePriorActiveSelection()
@@ -3249,9 +3247,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
 
                     Point origin = new Point(frame.X, frame.Y);
                     Size size = new Size(currentSlotWidth, currentSlotHeight * editSelectedSlotIDs.Count);
-                    var returnRect = new Rect(origin, size);
-                    
-                    return returnRect;
+                    return new Rect(origin, size);
                 }
                 else
                 {
@@ -5141,7 +5137,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             
             SAMDropLocationGrid dropLocationGrid = reorderManagementInterface.dropLocationViewForSlotNumber(childSlotID, viewsAreLaidOutHorizontally());
             
-            if ((object)dropLocationGrid != null)
+            if (dropLocationGrid != null)
             {
                 //Drop Location View Init
                 if (dropLocationViews == null)
@@ -5177,7 +5173,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             
             SAMDropLocationGrid dropLocationGrid = reorderManagementInterface.dropLocationViewForSlotNumber(childSlotID, viewsAreLaidOutHorizontally());
 
-            if ((object)dropLocationGrid != null)
+            if (dropLocationGrid != null)
             {
                 //Drop Location View Init
                 if (dropLocationViews == null)
@@ -5491,7 +5487,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 double bestDelta = 10000.0;
                 for (int i = 0; i < columnLocations.Count; i++)
                 {
-                    double tmpDelta = (double)previousXLoc - columnLocations[i];
+                    double tmpDelta = previousXLoc - columnLocations[i];
                     if (tmpDelta < 0)
                     {
                         tmpDelta = tmpDelta  * -1.0;

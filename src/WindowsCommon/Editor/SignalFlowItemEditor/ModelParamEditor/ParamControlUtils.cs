@@ -1024,8 +1024,7 @@ namespace WindowsCommon.Editor.SignalFlowItemEditor.ModelParamEditor
         private static string variaxModelStringForValue(float value)
         {
             int roundedIntVal = (int)(value < 0 ? value - 0.5 : value + 0.5);
-            int modelIndex = roundedIntVal;
-            int modelStringIndexForValue = (modelIndex % 5) + 1;
+            int modelStringIndexForValue = (roundedIntVal % 5) + 1;
             int inverseIndexForModelStringSuffix = 5 - modelStringIndexForValue + 1;
 
             string modelNumberSuffix = inverseIndexForModelStringSuffix.ToString();

@@ -187,8 +187,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                 knobImageView.RenderTransform = knobRotateTransform;
                 knobRotateTransform.CenterX = knobImageView.ActualWidth / 2;
                 knobRotateTransform.CenterY = knobImageView.ActualHeight / 2;
-                DoubleAnimation da = createRotationAnimation(lastDegrees, currentDegrees);
-                knobRotateTransform.BeginAnimation(System.Windows.Media.RotateTransform.AngleProperty, da);  // Animate the Angle property
+                knobRotateTransform.BeginAnimation(System.Windows.Media.RotateTransform.AngleProperty, createRotationAnimation(lastDegrees, currentDegrees));  // Animate the Angle property
             }
             else
             {
@@ -202,7 +201,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
             // Now the Indicator
             if (!drawsValueIndicator) return;
             double indicatorWidth = (knobImageView.ActualWidth / 2) + knobToArcMargin;
-            Point knobCenterPoint = new Point(((double)knobImageView.ActualWidth / 2), ((double)knobImageView.ActualHeight / 2));
+            Point knobCenterPoint = new Point((knobImageView.ActualWidth / 2), (knobImageView.ActualHeight / 2));
             ArcLogic arc = new ArcLogic(knobCenterPoint, indicatorWidth);
             Point start = arc.findCoordinatesForLocationOnCircle(2.356194490192345);
             Point end = arc.findCoordinatesForLocationOnCircle(2.356194490192345 + RotationUpdateForIndicatorInRadians);
@@ -243,13 +242,12 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
         }
         private DoubleAnimation createRotationAnimation(float startAngle, float endAngle)
         {
-            DoubleAnimation da = new DoubleAnimation()
+            return new DoubleAnimation()
             {
                 From = (double)startAngle,
                 To = (double)endAngle,
                 Duration = new Duration(TimeSpan.FromSeconds(0.1))
             };
-            return da;
         }
 
         ///// pass through from the engine following registration
@@ -325,11 +323,11 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                 }
                 if (newKnobValue > maxKnobImageRotationDegrees)
                 {
-                    currentDegrees = (float)maxKnobImageRotationDegrees;
+                    currentDegrees = maxKnobImageRotationDegrees;
                 }
                 else if (newKnobValue < minKnobImageRotationDegrees)
                 {
-                    currentDegrees = (float)minKnobImageRotationDegrees;
+                    currentDegrees = minKnobImageRotationDegrees;
                 }
                 else
                 {
@@ -366,7 +364,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
         ///// support for ParamValueContainerInterface
         public void updateValuesFromEngine()
         {
-           object tempValue = ParamValueServer.Instance.getEngineValue(paramDefs[0].Item1, paramDefs[0].Item2, (Object)(float)0);
+           object tempValue = ParamValueServer.Instance.getEngineValue(paramDefs[0].Item1, paramDefs[0].Item2, 0f);
            if (tempValue is float)
            {
               currentValue = (float)tempValue;
@@ -382,7 +380,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
         }
         public void sendValuesToEngine()
         {
-            paramValueServer.setFloatParamValue(paramDefs[0].Item1, paramDefs[0].Item2, (float)currentValue);
+            paramValueServer.setFloatParamValue(paramDefs[0].Item1, paramDefs[0].Item2, currentValue);
         }
         public void setEditState(ParamValueEditState editState)
         {
