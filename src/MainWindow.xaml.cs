@@ -46,7 +46,7 @@ namespace MainApplication
         private int syncingDevicePresetsParamIndex;
         private int syncingDeviceImpulseResponsesIndex;
 
-        private int activeDeviceAvailable;
+        private int activeDeviceAvailableParamIndex;
 
         private const int WM_SYSCOMMAND = 0x112;
         private const int SC_MOVE = 0xF010;
@@ -64,13 +64,13 @@ namespace MainApplication
             syncingDevicePresetsParamIndex = 3;
             syncingDeviceImpulseResponsesIndex = 4;
 
-            activeDeviceAvailable = 5;
+            activeDeviceAvailableParamIndex = 5;
 
             InitializeComponent();
 
             Title = "THR Remote";
 
-            SourceInitialized += Window1_SourceInitialized;
+            SourceInitialized += MainWindow_SourceInitialized;
 
             // next see if a device connections settings file exists.
             string filePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\Ralleria\\THR Remote\\deviceConnection.json";
@@ -82,8 +82,8 @@ namespace MainApplication
 
                 reader.Close();
 
-                DeviceConnection specsDocument = JsonConvert.DeserializeObject<DeviceConnection>(fileContents);
-                AppProperties.Instance.setAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID, specsDocument.lastDeviceID);
+                DeviceConnection deviceConnection = JsonConvert.DeserializeObject<DeviceConnection>(fileContents);
+                AppProperties.Instance.setAppProperty(AppProperties.appPropertyKeyLastConnectedDeviceID, deviceConnection.lastDeviceID);
             }
 
             if((bool)AppProperties.Instance.getAppProperty(AppProperties.appPropertyKeyAcceptedEULAAgreement2024))
@@ -117,7 +117,7 @@ namespace MainApplication
             }
         }
 
-        void Window1_SourceInitialized(object? sender, EventArgs e)
+        void MainWindow_SourceInitialized(object? sender, EventArgs e)
         {
             IntPtr handle = (new WindowInteropHelper(this)).Handle;
             HwndSource.FromHwnd(handle).AddHook(new HwndSourceHook(WndProc));
@@ -278,7 +278,7 @@ namespace MainApplication
                 {
                     Application.Current.Dispatcher.BeginInvoke(new Action(() => { blastShieldConfigurationInterface.setOperationName("Syncing Device Impulse Responses..."); }));
                 }
-                else if (paramID == paramDefs[activeDeviceAvailable].Item2)
+                else if (paramID == paramDefs[activeDeviceAvailableParamIndex].Item2)
                 {
                     Application.Current.Dispatcher.BeginInvoke(new Action(() => {
                         if (Convert.ToInt32(value) == (int)Model.THRA)

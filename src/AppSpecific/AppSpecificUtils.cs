@@ -114,14 +114,14 @@ namespace MainApplication.AppSpecific
                     return AppEngineConstants.assetSpringReverbIcon + AppEngineConstants.assetBlackIconNameSuffix + AppEngineConstants.assetForRetinaScreenSuffix;
 
 
-                if (name == AppEngineConstants.assetOneSpeakerCabWhiteg)
-                    return AppEngineConstants.assetOneSpeakerCabBlackg + AppEngineConstants.assetForRetinaScreenSuffix;
+                if (name == AppEngineConstants.assetOneSpeakerCabWhite)
+                    return AppEngineConstants.assetOneSpeakerCabBlack + AppEngineConstants.assetForRetinaScreenSuffix;
 
-                if (name == AppEngineConstants.assetTwoSpeakerCabWhiteg)
-                    return AppEngineConstants.assetTwoSpeakerCabBlackg + AppEngineConstants.assetForRetinaScreenSuffix;
+                if (name == AppEngineConstants.assetTwoSpeakerCabWhite)
+                    return AppEngineConstants.assetTwoSpeakerCabBlack + AppEngineConstants.assetForRetinaScreenSuffix;
 
-                if (name == AppEngineConstants.assetFourSpeakerCabWhiteg)
-                    return AppEngineConstants.assetFourSpeakerCabBlackg + AppEngineConstants.assetForRetinaScreenSuffix;
+                if (name == AppEngineConstants.assetFourSpeakerCabWhite)
+                    return AppEngineConstants.assetFourSpeakerCabBlack + AppEngineConstants.assetForRetinaScreenSuffix;
 
                 if (name == AppEngineConstants.assetBypassCabWhite)
                     return AppEngineConstants.assetBypassCabBlack + AppEngineConstants.assetForRetinaScreenSuffix;
@@ -158,14 +158,14 @@ namespace MainApplication.AppSpecific
                 if (name == AppEngineConstants.assetSpringReverbIcon)
                     return AppEngineConstants.assetSpringReverbIcon + AppEngineConstants.assetForRetinaScreenSuffix;
 
-                if (name == AppEngineConstants.assetOneSpeakerCabWhiteg)
-                    return AppEngineConstants.assetOneSpeakerCabWhiteg + AppEngineConstants.assetForRetinaScreenSuffix;
+                if (name == AppEngineConstants.assetOneSpeakerCabWhite)
+                    return AppEngineConstants.assetOneSpeakerCabWhite + AppEngineConstants.assetForRetinaScreenSuffix;
 
-                if (name == AppEngineConstants.assetTwoSpeakerCabWhiteg)
-                    return AppEngineConstants.assetTwoSpeakerCabWhiteg + AppEngineConstants.assetForRetinaScreenSuffix;
+                if (name == AppEngineConstants.assetTwoSpeakerCabWhite)
+                    return AppEngineConstants.assetTwoSpeakerCabWhite + AppEngineConstants.assetForRetinaScreenSuffix;
 
-                if (name == AppEngineConstants.assetFourSpeakerCabWhiteg)
-                    return AppEngineConstants.assetFourSpeakerCabWhiteg + AppEngineConstants.assetForRetinaScreenSuffix;
+                if (name == AppEngineConstants.assetFourSpeakerCabWhite)
+                    return AppEngineConstants.assetFourSpeakerCabWhite + AppEngineConstants.assetForRetinaScreenSuffix;
 
                 if (name == AppEngineConstants.assetBypassCabWhite)
                     return AppEngineConstants.assetBypassCabWhite + AppEngineConstants.assetForRetinaScreenSuffix;
@@ -222,7 +222,7 @@ namespace MainApplication.AppSpecific
                 
         }
 
-        public static (float topValInRadians, float bottomValInRadians, System.Collections.Generic.List<float> bottomSemicircleValuesInRadians, Tuple<float, float, float, float, System.Windows.Media.Color> repLine1Line2Color) getKnobConfigurationData(string asset, string assetParam)
+        public static (float minRotDeg, float maxRotDeg, System.Collections.Generic.List<float> snapRotDeg, Tuple<float, float, float, float, System.Windows.Media.Color> arcDimensions) getKnobConfigurationData(string asset, string assetParam)
         {
             if (isConnectedToTHRAcoustic() && asset != AppEngineConstants.assetAudioOutput)
             {

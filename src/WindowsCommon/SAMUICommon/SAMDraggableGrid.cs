@@ -99,9 +99,9 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 {
                     enterSlotEditModeWhenTimerFires = true;
 
-                    var dispatcherTimer = new Timer(slotEditModeDelta) { AutoReset = false };
-                    dispatcherTimer.Elapsed += enterSlotEditModeIfNeeded;
-                    dispatcherTimer.Enabled = true;
+                    var editModeTimer = new Timer(slotEditModeDelta) { AutoReset = false };
+                    editModeTimer.Elapsed += enterSlotEditModeIfNeeded;
+                    editModeTimer.Enabled = true;
                 }
                 else if (selectionData.editModeTimerAction == EditModeTimerAction.bypassTimer)
                 {

@@ -292,31 +292,31 @@ namespace WindowsCommon.Editor.SignalFlowItemEditor.ModelParamEditor
             else
             {
                 // converting from display value x, to DSP param value y
-                int xIdxLessPoint8 = 8;
-                float xIdxLessPoint8Less = 0;
-                float xIdxLessPoint8More = 0;
+                int segmentIndex = 8;
+                float segmentLow = 0;
+                float segmentHigh = 0;
                 int i;
 
                 for (i = 1; i < 9; i++)
                 {
-                    xIdxLessPoint8Less = table[i - 1] < table[i] ? table[i - 1] : table[i];
-                    xIdxLessPoint8More = table[i - 1] >= table[i] ? table[i - 1] : table[i];
-                    if (x >= xIdxLessPoint8Less && x <= xIdxLessPoint8More)
+                    segmentLow = table[i - 1] < table[i] ? table[i - 1] : table[i];
+                    segmentHigh = table[i - 1] >= table[i] ? table[i - 1] : table[i];
+                    if (x >= segmentLow && x <= segmentHigh)
                     {
-                        xIdxLessPoint8 = i - 1;
+                        segmentIndex = i - 1;
                         break;
                     }
                 }
                 float tableIdxFractionPart = 0.0f;
-                if (xIdxLessPoint8 < 8)
+                if (segmentIndex < 8)
                 {
-                    if (table[xIdxLessPoint8] != table[xIdxLessPoint8 + 1])
+                    if (table[segmentIndex] != table[segmentIndex + 1])
                     {
-                        tableIdxFractionPart = (x - table[xIdxLessPoint8]) / (table[xIdxLessPoint8 + 1] - table[xIdxLessPoint8]);
+                        tableIdxFractionPart = (x - table[segmentIndex]) / (table[segmentIndex + 1] - table[segmentIndex]);
                     }
                 }
 
-                yVal = (xIdxLessPoint8 + tableIdxFractionPart) / 8;
+                yVal = (segmentIndex + tableIdxFractionPart) / 8;
             }
 
             return yVal;

@@ -88,10 +88,10 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
         {
             if ((bool)e.NewValue)
             {
-                var aTimer = new System.Timers.Timer(0.01); // time out. 
-                aTimer.AutoReset = false;
-                aTimer.Enabled = true;
-                aTimer.Elapsed += timerFired;
+                var redrawTimer = new System.Timers.Timer(0.01); // time out. 
+                redrawTimer.AutoReset = false;
+                redrawTimer.Enabled = true;
+                redrawTimer.Elapsed += timerFired;
             }
         }
         private void timerFired(Object source, ElapsedEventArgs e)
@@ -200,15 +200,15 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
 
             // Now the Indicator
             if (!drawsValueIndicator) return;
-            double indicatorWidth = (knobImageView.ActualWidth / 2) + knobToArcMargin;
+            double indicatorRadius = (knobImageView.ActualWidth / 2) + knobToArcMargin;
             Point knobCenterPoint = new Point((knobImageView.ActualWidth / 2), (knobImageView.ActualHeight / 2));
-            ArcLogic arc = new ArcLogic(knobCenterPoint, indicatorWidth);
+            ArcLogic arc = new ArcLogic(knobCenterPoint, indicatorRadius);
             Point start = arc.findCoordinatesForLocationOnCircle(2.356194490192345);
             Point end = arc.findCoordinatesForLocationOnCircle(2.356194490192345 + RotationUpdateForIndicatorInRadians);
             double locationInRadians = (2.356194490192345 + RotationUpdateForIndicatorInRadians) / Math.PI;
             valueIndicatorView.Stroke = new SolidColorBrush(valueIndicatorColor);
             valueIndicatorView.StrokeThickness = valueIndicatorWidth;
-            valueIndicatorArcSegment = arc.CreateArc(start, end, knobCenterPoint, indicatorWidth);
+            valueIndicatorArcSegment = arc.CreateArc(start, end, knobCenterPoint, indicatorRadius);
             if (locationInRadians < 1.75d)
             {
                 valueIndicatorArcSegment.IsLargeArc = false;
@@ -274,19 +274,19 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
             // two modes - one for steps, one for controoling the current position by key movement - not yet supported in this case
             if (stepPositions != null && indexInterface != null)
             {
-                double operativeMovementInY;
+                double operativeMovement;
                 if (!tracksUpDownInput)
                 {
-                    operativeMovementInY = dragDelta.X;
+                    operativeMovement = dragDelta.X;
                 }
                 else
                 {
-                    operativeMovementInY = dragDelta.Y * -1; // normalizes posiitve a negative delta
+                    operativeMovement = dragDelta.Y * -1; // normalizes posiitve a negative delta
                 }
-                if (operativeMovementInY < 0) // for constant throttling builds up each direction until jump
+                if (operativeMovement < 0) // for constant throttling builds up each direction until jump
                 {
                     currentDragIncrementCount = 0;
-                    currentDragDecrementCount += (float)operativeMovementInY;
+                    currentDragDecrementCount += (float)operativeMovement;
                     if (currentDragDecrementCount * -1 >= incDecThresholdPoints && currentPositionIndex - 1 < currentPositionIndex && currentPositionIndex > 0)
                     {
                         currentDragDecrementCount = 0;
@@ -297,7 +297,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                 }
                 else
                 {
-                    currentDragIncrementCount += (float)operativeMovementInY;
+                    currentDragIncrementCount += (float)operativeMovement;
                     currentDragDecrementCount = 0;
                     if (currentDragIncrementCount >= incDecThresholdPoints && (currentPositionIndex + 1) > currentPositionIndex && currentPositionIndex < (stepPositions.Count - 1))
                     {
@@ -364,10 +364,10 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
         ///// support for ParamValueContainerInterface
         public void updateValuesFromEngine()
         {
-           object tempValue = ParamValueServer.Instance.getEngineValue(paramDefs[0].Item1, paramDefs[0].Item2, 0f);
-           if (tempValue is float)
+           object engineValue = ParamValueServer.Instance.getEngineValue(paramDefs[0].Item1, paramDefs[0].Item2, 0f);
+           if (engineValue is float)
            {
-              currentValue = (float)tempValue;
+              currentValue = (float)engineValue;
               this.processCurrentValue();
 
            } else {

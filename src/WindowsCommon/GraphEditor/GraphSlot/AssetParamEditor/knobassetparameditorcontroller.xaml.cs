@@ -24,7 +24,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
         public (float, float) uIConfigurationData = (85, 110);
         public List<(UserControl knobView, KnobController knobController)> knobs = new List<(UserControl knobView, KnobController knobController)>();
 
-        private Size lastmainGridSize = new Size(0, 0);
+        private Size lastMainGridSize = new Size(0, 0);
 
         public KnobAssetParamEditorController()
         {
@@ -40,7 +40,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                 {
                     mainGridLogicalWidth = e.NewSize.Width;
                     layoutKnobs();
-                    lastmainGridSize = e.NewSize;
+                    lastMainGridSize = e.NewSize;
                 }
             }
         }
@@ -67,7 +67,7 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
                     var extraControlCount = knobs.Count - numberOfSupportedParamsForAsset;
                     for(var controlCount = extraControlCount; controlCount > 0; controlCount--)
                     {
-                        mainGrid.Children.Remove(knobs[knobs.Count - 1].Item1);
+                        mainGrid.Children.Remove(knobs[knobs.Count - 1].knobView);
                         knobs.RemoveAt(knobs.Count - 1);
                     }
                 }
@@ -86,31 +86,31 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
 
                 //clean up, then do layout
                 
-                var assetsIndex = 0;
-                for(var knobIndex = 0; knobIndex < assetParams.Count; knobIndex++)
+                var knobIndex = 0;
+                for(var paramIndex = 0; paramIndex < assetParams.Count; paramIndex++)
                 {
-                    if((assetParams[knobIndex].controlTypeIdentifier == (int)ParamControlUtils.ControlTypeIdentifier.continuousKnobOrSliderWithSwitch) ||
-                        (assetParams[knobIndex].controlTypeIdentifier == (int)ParamControlUtils.ControlTypeIdentifier.continuousKnobOrSlider))
+                    if((assetParams[paramIndex].controlTypeIdentifier == (int)ParamControlUtils.ControlTypeIdentifier.continuousKnobOrSliderWithSwitch) ||
+                        (assetParams[paramIndex].controlTypeIdentifier == (int)ParamControlUtils.ControlTypeIdentifier.continuousKnobOrSlider))
                     {
-                        var knobConfigurationData = AppSpecificUtils.getKnobConfigurationData(asset, assetParams[knobIndex].engineID);
+                        var knobConfigurationData = AppSpecificUtils.getKnobConfigurationData(asset, assetParams[paramIndex].engineID);
 
-                        knobs[assetsIndex].knobController.configure(
-                            knobConfigurationData.topValInRadians, 
-                            knobConfigurationData.bottomValInRadians, 
-                            knobConfigurationData.bottomSemicircleValuesInRadians, 
-                            knobConfigurationData.repLine1Line2Color, 
-                            new Tuple<string, AssetParam>(groupID, assetParams[knobIndex]));
+                        knobs[knobIndex].knobController.configure(
+                            knobConfigurationData.minRotDeg, 
+                            knobConfigurationData.maxRotDeg, 
+                            knobConfigurationData.snapRotDeg, 
+                            knobConfigurationData.arcDimensions, 
+                            new Tuple<string, AssetParam>(groupID, assetParams[paramIndex]));
                     
                         if(this.IsEnabled)
                         {
-                            knobs[assetsIndex].knobController.enable();
+                            knobs[knobIndex].knobController.enable();
                         }
                         else
                         {
-                            knobs[assetsIndex].knobController.disable();
+                            knobs[knobIndex].knobController.disable();
                         }
 
-                        assetsIndex++;
+                        knobIndex++;
                     }
                 }
 
@@ -173,12 +173,12 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
             {
                 var knobActualBounds = knobs[0].knobView.TransformToVisual(mainGrid).TransformBounds(LayoutInformation.GetLayoutSlot(knobs[0].knobView));
 
-                var assetCount = knobs.Count;
-                var knobSlotSegmentWidth = mainGridLogicalWidth / assetCount;
+                var knobCount = knobs.Count;
+                var knobSlotSegmentWidth = mainGridLogicalWidth / knobCount;
 
                 double nextX = 0;
                 // need to know how many assets there are to display
-                for (var assetIndex = 0; assetIndex < assetCount; assetIndex++)
+                for (var knobIndex = 0; knobIndex < knobCount; knobIndex++)
                 {
                     //position knob
                     nextX += knobSlotSegmentWidth;
@@ -186,9 +186,9 @@ namespace MainApplication.WindowsCommon.GraphEditor.GraphSlot.AssetParamEditor
 
                     TranslateTransform trans = new TranslateTransform();
                     trans.X = newX - uIConfigurationData.Item1 / 2; //knob width gets centered on gridslotpoint
-                    knobs[assetIndex].knobView.Width = uIConfigurationData.Item1;
-                    knobs[assetIndex].knobView.Height = uIConfigurationData.Item2;
-                    knobs[assetIndex].knobView.RenderTransform = trans;
+                    knobs[knobIndex].knobView.Width = uIConfigurationData.Item1;
+                    knobs[knobIndex].knobView.Height = uIConfigurationData.Item2;
+                    knobs[knobIndex].knobView.RenderTransform = trans;
                 }
             }
 
