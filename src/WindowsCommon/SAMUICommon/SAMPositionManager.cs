@@ -53,7 +53,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
         private bool isAddingChildrenInConfigurationMethod = false;
         protected bool disableAnimations = false;
         private bool childIsBeingAdded = false;
-        private Size lastContentCanvasSize = new Size();
+        private Size lastScrollViewSize = new Size();
         
         private int autoScrollRefireInterval = 25;
         private int showChildRetryInterval = 25;
@@ -945,7 +945,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             {
                 additionalFirstGroupTopMargin = 0.0;
             }
-            double groupWidth = listItemGrouperData.groupSize * currentSlotHeight + currentGapBetweenSlotsY * (listItemGrouperData.groupSize - 1) + additionalFirstGroupTopMargin;
+            double groupHeight = listItemGrouperData.groupSize * currentSlotHeight + currentGapBetweenSlotsY * (listItemGrouperData.groupSize - 1) + additionalFirstGroupTopMargin;
 
             double currentSlotGrouperLocationPointY;
             if (listItemGrouperData.firstGroupUsesGrouper)
@@ -954,7 +954,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
             }
             else
             {
-                currentSlotGrouperLocationPointY = currentTopMargin + groupWidth;
+                currentSlotGrouperLocationPointY = currentTopMargin + groupHeight;
             }
 
             double furthestChildViewOriginPoint = slots[slots.Count - 1].Bottom;
@@ -968,7 +968,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 groupTransform.Y = currentSlotGrouperLocationPointY + listItemGrouperData.topMargin;
                 listItemGrouperData.groupers[i].RenderTransform = groupTransform;
                 listItemGrouperData.groupers[i].Width = maxSlotWidth - listItemGrouperData.rightMargin;
-                listItemGrouperData.groupers[i].Height = groupWidth - listItemGrouperData.bottomMargin;
+                listItemGrouperData.groupers[i].Height = groupHeight - listItemGrouperData.bottomMargin;
 
                 if (listItemGrouperData.groupers[i].Height + currentSlotGrouperLocationPointY > furthestChildViewOriginPoint)
                 {
@@ -980,7 +980,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                             removeAllSlotGroupers();
                             return;
                         }
-                        else if (furthestChildViewOriginPoint - currentSlotGrouperLocationPointY < groupWidth / 2.0)
+                        else if (furthestChildViewOriginPoint - currentSlotGrouperLocationPointY < groupHeight / 2.0)
                         {
                             contentCanvas.Children.Remove(listItemGrouperData.groupers[i]);
                             break;
@@ -993,7 +993,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                     break;
                 }
 
-                currentSlotGrouperLocationPointY = currentSlotGrouperLocationPointY + groupWidth * 2.0;
+                currentSlotGrouperLocationPointY = currentSlotGrouperLocationPointY + groupHeight * 2.0;
             }
             this.listItemGrouperData = listItemGrouperData;
             bringAllSlotsToFront();
@@ -2950,16 +2950,16 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 }
                 else if (true == hasActiveSelection())
                 {
-                    int activeSelCatPlaceholder = indexOfActiveSelectedSlot();
-                    if (activeSelCatPlaceholder < slotID)
+                    int activeSelectedSlotID = indexOfActiveSelectedSlot();
+                    if (activeSelectedSlotID < slotID)
                     {
-                        startingSelectionIndex = activeSelCatPlaceholder;
+                        startingSelectionIndex = activeSelectedSlotID;
                         endingSelectionIndex = slotID;
                     }
                     else
                     {
                         startingSelectionIndex = slotID;
-                        endingSelectionIndex = activeSelCatPlaceholder;
+                        endingSelectionIndex = activeSelectedSlotID;
                     }
                 }
                 else
@@ -3454,7 +3454,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                     mutateSlotProperties();
                 }
 
-                lastContentCanvasSize = e.NewSize;
+                lastScrollViewSize = e.NewSize;
             }
         }
         
@@ -3538,13 +3538,13 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                             if (resizeParentRequestInterface != null)
                             {
                                 //NOTE: by passing the result.Item2 value we are requesting to keep the extra to keep bins all the same size (that is the defining feature of .horizontal) - only avail for .horizontal
-                                var result2 = resizeParentRequestInterface.resizeViewIfPossible(getScrollViewWidth() + result.Item2, Dimension.x);
+                                var resizeResult = resizeParentRequestInterface.resizeViewIfPossible(getScrollViewWidth() + result.Item2, Dimension.x);
                                 
                                 //view size change to fit slots fully successfully
-                                if (result2.Item1 == ResizeRequestSuccess.success)
+                                if (resizeResult.Item1 == ResizeRequestSuccess.success)
                                 {
                                     //calc the current slot gap X animation begin and end values
-                                    calcCurrentSlotGapXForAvailableSpace(result2.Item2);
+                                    calcCurrentSlotGapXForAvailableSpace(resizeResult.Item2);
 
                                     recalcNeeded = true;
 
@@ -3552,10 +3552,10 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                                     resizeParentRequestInterface.resizeViewIfPossible(newParentHeight, Dimension.y);
                                 }
                                 //resize failed- switch to grid and attempt to fit children with one row and childCount columns
-                                else if(result2.Item1 == ResizeRequestSuccess.failure || result2.Item1 == ResizeRequestSuccess.partialSuccess)
+                                else if(resizeResult.Item1 == ResizeRequestSuccess.failure || resizeResult.Item1 == ResizeRequestSuccess.partialSuccess)
                                 {
                                     //we go to one row if pageWidth corresponds to 0 columns (ie, the view cannot fit anything in the x dimension)
-                                    var columnCount = calcColumnCountForAvailableSpace(result2.Item2);
+                                    var columnCount = calcColumnCountForAvailableSpace(resizeResult.Item2);
                                     if (0 == columnCount)
                                     {
                                         columnCount++;
@@ -3563,7 +3563,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
 		                            pageColumnCountAccessor = columnCount;
 
 		                            //we call this to set those variables for child location calcualtions, even though we are going to bypass dynamic sizing
-		                            calcCurrentSlotGapXForAvailableSpace(result2.Item2);
+		                            calcCurrentSlotGapXForAvailableSpace(resizeResult.Item2);
 		                            calcColumnLocations();
 
                                     slotArrangementType = SlotArrangementType.gridVerticalScroll;
@@ -3651,19 +3651,19 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                         //we try to resize the parent
                         if (slotArrangementType == SlotArrangementType.vertical)
                         {
-                            var result2 = allSlotsFitVerticallyAtMinGapSize(scrollView.ActualHeight, false);
-                            if (!result2.Item1)
+                            var fitResultWithoutMargins = allSlotsFitVerticallyAtMinGapSize(scrollView.ActualHeight, false);
+                            if (!fitResultWithoutMargins.Item1)
                             {
                                 if (resizeParentRequestInterface != null)
                                 {
                                     //NOTE: by passing the result.Item2 value we are requesting to keep the extra to keep bins all the same size (that is the defining feature of .horizontal) - only avail for .horizontal
-                                    var result3 = resizeParentRequestInterface.resizeViewIfPossible(result2.Item2, Dimension.y);
+                                    var resizeResult = resizeParentRequestInterface.resizeViewIfPossible(fitResultWithoutMargins.Item2, Dimension.y);
                                     
                                     //view size change to fit slots fully successfully
-                                    if (result3.Item1 == ResizeRequestSuccess.success)
+                                    if (resizeResult.Item1 == ResizeRequestSuccess.success)
                                     {
                                         //calc the current slot gap X animation begin and end values
-                                        calcCurrentSlotGapYForAvailableSpace(result3.Item2);
+                                        calcCurrentSlotGapYForAvailableSpace(resizeResult.Item2);
                                         
                                         recalcNeeded = true;
 
@@ -3676,7 +3676,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                                         
                                     }
                                     //resize failed- switch to grid and attempt to fit children with one row and childCount columns
-                                    else if (result3.Item1 == ResizeRequestSuccess.failure || result3.Item1 == ResizeRequestSuccess.partialSuccess)
+                                    else if (resizeResult.Item1 == ResizeRequestSuccess.failure || resizeResult.Item1 == ResizeRequestSuccess.partialSuccess)
                                     {
                                         //we go to one row if pageWidth corresponds to 0 columns (ie, the view cannot fit anything in the x dimension)
                                         var rowCount = calcRowCountForAvailableSpace(scrollView.ActualHeight);
@@ -3687,7 +3687,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                                         pageRowCountAccessor = rowCount;
 
                                         //we call this to set those variables for child location calcualtions, even though we are going to bypass dynamic sizing
-                                        calcCurrentSlotGapYForAvailableSpace(result3.Item2);
+                                        calcCurrentSlotGapYForAvailableSpace(resizeResult.Item2);
                                         calcRowLocations();
 
                                         slotArrangementType = SlotArrangementType.gridHorizontalScroll;
@@ -3825,7 +3825,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
 
             double totalHorizontalMargins = currentLeftMargin + currentRightMargin;
             double spaceAfterMargins = availableSpace - totalHorizontalMargins;
-            double tempAnimBegin = currentGapBetweenSlotsX;
+            double previousGap = currentGapBetweenSlotsX;
 
             if (slotArrangementType == SlotArrangementType.horizontal)
             {
@@ -3863,7 +3863,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                     currentGapBetweenSlotsXAccessor = (spaceAfterMargins - (2.0 * currentSlotWidth + widthOfSlotsBetweenFirstAndLastCols)) / numSpacesOutsideFirstAndLastSlots;
                 }
             }
-            return currentGapBetweenSlotsX != tempAnimBegin;
+            return currentGapBetweenSlotsX != previousGap;
         }
 
         private bool calcCurrentSlotGapYForAvailableSpace(double availableSpace)
@@ -3881,7 +3881,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
 
             double totalVerticalMargins = currentTopMargin + currentBottomMargin;
             double spaceAfterMargins = availableSpace - totalVerticalMargins;
-            double tempAnimBegin = currentGapBetweenSlotsY;
+            double previousGap = currentGapBetweenSlotsY;
 
 
             if (slotArrangementType == SlotArrangementType.vertical)
@@ -3896,10 +3896,10 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 }
                 else
                 {
-                    double numSlotsToAvoidFirstAndLastCols = slots.Count - 2.0;
-                    double widthOfSlotsBetweenFirstAndLastCols = numSlotsToAvoidFirstAndLastCols * currentSlotHeight;
-                    double numSpacesOutsideFirstAndLastSlots = numSlotsToAvoidFirstAndLastCols + 1.0;
-                    currentGapBetweenSlotsYAccessor = (spaceAfterMargins - 2.0 * currentSlotHeight - widthOfSlotsBetweenFirstAndLastCols) / numSpacesOutsideFirstAndLastSlots;
+                    double numSlotsToAvoidFirstAndLastRows = slots.Count - 2.0;
+                    double heightOfSlotsBetweenFirstAndLastRows = numSlotsToAvoidFirstAndLastRows * currentSlotHeight;
+                    double numSpacesOutsideFirstAndLastSlots = numSlotsToAvoidFirstAndLastRows + 1.0;
+                    currentGapBetweenSlotsYAccessor = (spaceAfterMargins - 2.0 * currentSlotHeight - heightOfSlotsBetweenFirstAndLastRows) / numSpacesOutsideFirstAndLastSlots;
                 }
             }
             else if (slotArrangementType == SlotArrangementType.gridHorizontalScroll)
@@ -3914,13 +3914,13 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 }
                 else
                 {
-                    double numSlotsToAvoidFirstAndLastCols = pageRowCount - 2.0;
-                    double widthOfSlotsBetweenFirstAndLastCols = numSlotsToAvoidFirstAndLastCols * currentSlotHeight;
-                    double numSpacesOutsideFirstAndLastSlots = numSlotsToAvoidFirstAndLastCols + 1.0;
-                    currentGapBetweenSlotsYAccessor = (spaceAfterMargins - 2.0 * currentSlotHeight - widthOfSlotsBetweenFirstAndLastCols) / numSpacesOutsideFirstAndLastSlots;
+                    double numSlotsToAvoidFirstAndLastRows = pageRowCount - 2.0;
+                    double heightOfSlotsBetweenFirstAndLastRows = numSlotsToAvoidFirstAndLastRows * currentSlotHeight;
+                    double numSpacesOutsideFirstAndLastSlots = numSlotsToAvoidFirstAndLastRows + 1.0;
+                    currentGapBetweenSlotsYAccessor = (spaceAfterMargins - 2.0 * currentSlotHeight - heightOfSlotsBetweenFirstAndLastRows) / numSpacesOutsideFirstAndLastSlots;
                 }
             }
-            return currentGapBetweenSlotsY != tempAnimBegin;
+            return currentGapBetweenSlotsY != previousGap;
         }
 
         private void calcCurrentHorizontalMarginSizesWithExtraSpace(double extraSpace)
@@ -3985,8 +3985,8 @@ namespace MainApplication.WindowsCommon.SAMUICommon
 
         private int calcColumnCountForAvailableSpace(double availableSpace)
         {
-            double totalVerticalMargins = currentLeftMargin + currentRightMargin;
-            double spaceAfterMargins = availableSpace - totalVerticalMargins;
+            double totalHorizontalMargins = currentLeftMargin + currentRightMargin;
+            double spaceAfterMargins = availableSpace - totalHorizontalMargins;
             int pageColCount = 0;
             
             //column count determination for child counts 1 or 2 is specially calculated because youhave the potential for a very wide slot where the gap will be wider than the slot
@@ -4051,10 +4051,10 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                         double slotPlusGapWidth = currentSlotWidth + minGapBetweenSlotsX;
 
                         //oldest frame
-                        double widthOff = currentSlotWidth * 2 + minGapBetweenSlotsX;
-                        while (widthOff + slotPlusGapWidth <= spaceAfterMargins)
+                        double occupiedWidth = currentSlotWidth * 2 + minGapBetweenSlotsX;
+                        while (occupiedWidth + slotPlusGapWidth <= spaceAfterMargins)
                         {
-                            widthOff += slotPlusGapWidth;
+                            occupiedWidth += slotPlusGapWidth;
 
                             //we count columns as we add until we get as close as possible
                             pageColCount++;
@@ -4629,14 +4629,14 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 recalcSlots(false);
 
                 //animate the views to their positions not already in position from calc
-                TimeSpan before = TimeSpan.FromSeconds(0.0);
+                TimeSpan extraDuration = TimeSpan.FromSeconds(0.0);
                 for (int i = startIndex; i > newIndex; i--)
                 {
                     //add bins one by one for each view, so they will animate only after its previous son has been positioned
-                    animateChild(views[i], slots[i], animationDurSiblingAutoPositionDuringDrag + before);
+                    animateChild(views[i], slots[i], animationDurSiblingAutoPositionDuringDrag + extraDuration);
                     
                     //account for iteration index by one
-                    before += animationDurIncreaseValue;
+                    extraDuration += animationDurIncreaseValue;
                 }
 
                 //NOTE: I have flattened all of this into if-else in order to ensure that we cannot somehow incorrectly execute otherwise harmless nested if logic then restore selection on an edit selection
@@ -4661,29 +4661,29 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                 recalcSlots(false);
 
                 //animate the views to their positions not already in position from calc
-                TimeSpan begin = TimeSpan.FromSeconds(0.0);
+                TimeSpan extraDuration = TimeSpan.FromSeconds(0.0);
                 for (int i = startIndex; i < newIndex; i++)
                 {
                     //add bins one by one for each view, so they will animate only after its previous son has been positioned
-                    animateChild(views[i], slots[i], animationDurSiblingAutoPositionDuringDrag + begin);
+                    animateChild(views[i], slots[i], animationDurSiblingAutoPositionDuringDrag + extraDuration);
                     
                     //account for iteration index by one
-                    begin += animationDurIncreaseValue;
+                    extraDuration += animationDurIncreaseValue;
                 }
             }
             
-            int tmpActiveSlotIndexHolder = SAMPositionManager.notWithinSlotIdentifier;
-            int preReorderActiveItemSlotIDHolder = SAMPositionManager.notWithinSlotIdentifier;
+            int activeSlotIDToTransmit = SAMPositionManager.notWithinSlotIdentifier;
+            int preReorderActiveItemSlotIDToTransmit = SAMPositionManager.notWithinSlotIdentifier;
 
 
             if (preReorderActiveItemSlotID >= 0)
             {
-                tmpActiveSlotIndexHolder = preReorderActiveItemSlotID;
+                activeSlotIDToTransmit = preReorderActiveItemSlotID;
             }
             
             if (preReorderEditSelectionData.Count == 1)
             {
-                preReorderActiveItemSlotIDHolder = preReorderEditSelectionData[0].Item1;
+                preReorderActiveItemSlotIDToTransmit = preReorderEditSelectionData[0].Item1;
             }
 
             if (isInEditMode)
@@ -4696,7 +4696,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
                     if (1 >= editSelectedSlotIDs.Count || selectionGroupIsContiguous)
                     {
                         //NOTE: this message gets refired according to client logic governing the value of dataChanged and processChild (the independent reorder from the rest of the group), so we have separated that implementation in editSelectionGroups containers
-                        reorderManagementInterface.childWithPropertyDict(views[newIndex].propertyDict, startIndex, newIndex, tmpActiveSlotIndexHolder, preReorderActiveItemSlotIDHolder, SlotEditState.inProcess);
+                        reorderManagementInterface.childWithPropertyDict(views[newIndex].propertyDict, startIndex, newIndex, activeSlotIDToTransmit, preReorderActiveItemSlotIDToTransmit, SlotEditState.inProcess);
                     }
                 }
 
@@ -4715,7 +4715,7 @@ namespace MainApplication.WindowsCommon.SAMUICommon
 
                 if (isUserTriggered && reorderManagementInterface != null)
                 {
-                    reorderManagementInterface.childWithPropertyDict(views[newIndex].propertyDict, startIndex, newIndex, tmpActiveSlotIndexHolder, preReorderActiveItemSlotIDHolder, SlotEditState.completed);
+                    reorderManagementInterface.childWithPropertyDict(views[newIndex].propertyDict, startIndex, newIndex, activeSlotIDToTransmit, preReorderActiveItemSlotIDToTransmit, SlotEditState.completed);
                 }
             }
 
